@@ -35,9 +35,11 @@ public static class Cena
         camera.AddComponent<Tonemapping>();
         camera.AddComponent<ColorCorrectionCurves>();
         camera.AddComponent<bl_CameraOrbit>();
+        CameraSegue segue = camera.AddComponent<CameraSegue>();
 
         GameObject caminhao = new GameObject("Caminhao");
         Transform c = caminhao.transform;
+        segue.alvo = c;
         caminhao.AddComponent<Rigidbody>();
         fisica = caminhao.AddComponent<DORVENIX_Physics>();
         fisica.wheels = Rodas(c, 3f, -2f, out fisica.rodas);
@@ -186,6 +188,8 @@ public static class Cena
         DORVENIX_Trailer reboque = GameObject.Find("Carreta").GetComponent<DORVENIX_Trailer>();
         ChangeCamera cameras = fisica.GetComponent<ChangeCamera>();
         GameObject camera = cameras.mCamera;
+        CameraSegue segue = camera.GetComponent<CameraSegue>();
+        Quaternion olhar = camera.transform.localRotation;
         WheelCollider rodaCarro = GameObject.Find("Carro").transform.GetComponentsInChildren<WheelCollider>()[3];
         string[] linhas =
         {
@@ -200,7 +204,8 @@ public static class Cena
                 + $" pos={P(camera.transform.position)} orbit={On(camera.GetComponent<bl_CameraOrbit>().enabled)}"
                 + $" effects={On(camera.GetComponent<Tonemapping>().enabled && camera.GetComponent<ColorCorrectionCurves>().enabled)}"
                 + $" far={N(camera.GetComponent<Camera>().farClipPlane)} maos={On(cameras.maos.GetComponent<Renderer>().enabled)}"
-                + $" motorista={On(cameras.motorista)}",
+                + $" motorista={On(cameras.motorista)} segue={On(segue.segue)} distancia={N(segue.distancia)}"
+                + $" olhaLado={On(segue.temOlhaLado)} olhar={N(2f * MathF.Atan2(olhar.y, olhar.w) * 180f / MathF.PI)}",
             $"Retrovisores cameraEsq={On(cameras.cameraRetrovisor[0])} cameraDir={On(cameras.cameraRetrovisor[1])}"
                 + $" telaEsq={On(cameras.cameraRetroTela[0])} telaDir={On(cameras.cameraRetroTela[1])}"
                 + $" fakeEsq={On(cameras.retroFake[0])} fakeDir={On(cameras.retroFake[1])}",

@@ -71,4 +71,26 @@ public class CenaTestes
         Assert.Equal("off", V(s, "Carreta", "freio"));
         Assert.Equal("0", V(s, "Carreta", "brake"));
     }
+
+    [Fact]
+    public void CameraSegueEOlhaLado()
+    {
+        Cena.Monta();
+        Cena.Roda("speed=36 *10"); // 0.2 m a frame
+        Cena.Roda("C");
+        string s = Cena.Roda("*2"); // C released: the chase camera
+        Assert.Equal("none", V(s, "Camera", "parent"));
+        Assert.Equal("0,3,-22.4", V(s, "Camera", "pos")); // the trailer's distance 25 behind the truck at 2.6
+        s = Cena.Roda("Caminhao.OlhaLado(1) *10");
+        Assert.Equal("0,3,-20.4", V(s, "Camera", "pos"));
+        Assert.Equal("0", V(s, "Camera", "olhar")); // refused away from the cab
+
+        Cena.Roda("C");
+        Cena.Roda("");
+        Cena.Roda("C");
+        Cena.Roda(""); // back on the cab
+        s = Cena.Roda("Caminhao.OlhaLado(1)");
+        Assert.Equal("Cabine", V(s, "Camera", "parent"));
+        Assert.Equal("60", V(s, "Camera", "olhar"));
+    }
 }
