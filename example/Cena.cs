@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -190,7 +191,8 @@ public static class Cena
         GameObject camera = cameras.mCamera;
         CameraSegue segue = camera.GetComponent<CameraSegue>();
         Quaternion olhar = camera.transform.localRotation;
-        WheelCollider rodaCarro = GameObject.Find("Carro").transform.GetComponentsInChildren<WheelCollider>()[3];
+        WheelCollider[] rodasCarro = GameObject.Find("Carro").transform.GetComponentsInChildren<WheelCollider>();
+        GameObject[] ceus = GameObject.Find("Ceu").GetComponent<MudaSky>().sky;
         string[] linhas =
         {
             $"Caminhao gear={fisica.gear} speed={N(fisica.speed)} myRpm={N(fisica.myRpm)} currentTorque={N(fisica.currentTorque)}"
@@ -209,8 +211,9 @@ public static class Cena
             $"Retrovisores cameraEsq={On(cameras.cameraRetrovisor[0])} cameraDir={On(cameras.cameraRetrovisor[1])}"
                 + $" telaEsq={On(cameras.cameraRetroTela[0])} telaDir={On(cameras.cameraRetroTela[1])}"
                 + $" fakeEsq={On(cameras.retroFake[0])} fakeDir={On(cameras.retroFake[1])}",
-            $"Ceu sky={Array.FindIndex(GameObject.Find("Ceu").GetComponent<MudaSky>().sky, s => s.activeSelf)}",
-            $"Carro steer={N(rodaCarro.steerAngle)} motor={N(rodaCarro.motorTorque)}",
+            $"Ceu on={string.Join(",", Enumerable.Range(0, ceus.Length).Where(i => ceus[i].activeSelf))}",
+            $"Carro steer={N(rodasCarro[0].steerAngle)} motor={N(rodasCarro[3].motorTorque)}"
+                + $" forma={P(rodasCarro[3].transform.GetChild(0).position)}",
         };
         return string.Join("\n", linhas) + "\n\n";
     }
