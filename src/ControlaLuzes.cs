@@ -43,10 +43,10 @@ public class ControlaLuzes : MonoBehaviour {
 		{
 			sRe = guiControles.qualMarcha;
 			if (sRe == 0){
-				re.SetActive(true);
+				if ((bool)re) re.SetActive(true);
 			}
 			else{
-				re.SetActive(false);
+				if ((bool)re) re.SetActive(false);
 			}
 		}
 

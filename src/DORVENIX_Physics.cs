@@ -170,9 +170,9 @@ public class DORVENIX_Physics : MonoBehaviour
                 // the shift delay.
                 if (myRpm > shiftUpRpmSubida && gear < gearRatios.Length - 1)
                 {
-                    // Below gear 7 it skips a gear, e.g. 2 goes to 4. The bound check only covers
-                    // gear+1, so gearRatios needs an entry at gear+2 as well.
-                    if (gear < 7)
+                    // Below gear 7 it skips a gear, e.g. 2 goes to 4, unless that would pass the
+                    // last gear.
+                    if (gear < 7 && gear < gearRatios.Length - 2)
                     {
                         gear += 2; //Jump marchas. Ex: marcha 2 vai direto pra 4
                     }
@@ -192,7 +192,7 @@ public class DORVENIX_Physics : MonoBehaviour
             {
                 if (myRpm > shiftUpRpm && gear < gearRatios.Length - 1)
                 {
-                    if (gear < 7) gear += 2; //Jump marchas. Ex: marcha 2 vai direto pra 4
+                    if (gear < 7 && gear < gearRatios.Length - 2) gear += 2; //Jump marchas. Ex: marcha 2 vai direto pra 4
                     else gear++;
                     maxTorque -= decreaseTorque; //Diminui torque pra parecer troca de marchas real 
                     changingGear = true;
@@ -220,7 +220,7 @@ public class DORVENIX_Physics : MonoBehaviour
             // mode.
             if (Input.GetKeyDown(KeyCode.F)  && gear < gearRatios.Length - 1)
             {
-                if (gear < 7) gear += 2; //Jump marchas. Ex: marcha 2 vai direto pra 4
+                if (gear < 7 && gear < gearRatios.Length - 2) gear += 2; //Jump marchas. Ex: marcha 2 vai direto pra 4
                 else gear++;
                 maxTorque -= decreaseTorque; //Diminui torque pra parecer troca de marchas real 
                 changingGear = true;

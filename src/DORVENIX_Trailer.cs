@@ -95,7 +95,7 @@ public class DORVENIX_Trailer : MonoBehaviour
                 if (!statusFreio)
                 {
                     statusFreio = true;
-                    luzFreios.SetActive(statusFreio);
+                    if (luzFreios) luzFreios.SetActive(statusFreio);
                 }
             }
             else //Solto
@@ -104,7 +104,7 @@ public class DORVENIX_Trailer : MonoBehaviour
                 if (statusFreio)
                 {
                     statusFreio = false;
-                    luzFreios.SetActive(statusFreio);
+                    if (luzFreios) luzFreios.SetActive(statusFreio);
                 }
             }
 

@@ -58,6 +58,18 @@ public class CenaTestes
         string s = Cena.Roda("Mouse0");
         Assert.True(F(s, "Caminhao", "currentTorque") < 0);
         Assert.True(F(s, "Caminhao", "motor") < 0);
+
+        // Six forward gears, 2 to 7: from gear 6 each way up takes the last gear, not one past it.
+        foreach (bool subida in new[] { false, true })
+        {
+            Cena.Monta();
+            DORVENIX_Physics fisica = GameObject.Find("Caminhao").GetComponent<DORVENIX_Physics>();
+            fisica.gearRatios = fisica.gearRatios.Take(8).ToArray();
+            if (subida) GameObject.Find("EixoFrente").transform.localPosition = new Vector3(0f, 0.7f, 3f);
+            Assert.Equal("7", V(Cena.Roda("Caminhao.gear=6 speed=45"), "Caminhao", "gear")); // myRpm 2300
+        }
+        Cena.Roda("Caminhao.automatic=false Caminhao.gear=6 *30");
+        Assert.Equal("7", V(Cena.Roda("F"), "Caminhao", "gear"));
     }
 
     [Fact]
