@@ -20,15 +20,15 @@ public class ControlaLuzes : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Each light is checked before use, so an unassigned one is skipped here.
-		if ((bool)freio)
+		if (freio)
 			freio.SetActive (false);
-		if ((bool)re)
+		if (re)
 			re.SetActive (false);
-		if ((bool)setaDir)
+		if (setaDir)
 			setaDir.SetActive (false);
-		if ((bool)setaEsq)
+		if (setaEsq)
 			setaEsq.SetActive (false);
-		if ((bool)farol)
+		if (farol)
 			farol.SetActive (false);
 
 		guiControles = FindObjectOfType(typeof(Controles)) as Controles;
@@ -43,10 +43,10 @@ public class ControlaLuzes : MonoBehaviour {
 		{
 			sRe = guiControles.qualMarcha;
 			if (sRe == 0){
-				if ((bool)re) re.SetActive(true);
+				if (re) re.SetActive(true);
 			}
 			else{
-				if ((bool)re) re.SetActive(false);
+				if (re) re.SetActive(false);
 			}
 		}
 
@@ -63,13 +63,13 @@ public class ControlaLuzes : MonoBehaviour {
 	}
 	public void LigaFreios()
 	{
-		if ((bool)freio)
+		if (freio)
 			freio.SetActive(true);
 	}
 	
 	public void  DesligaFreios()
 	{
-		if ((bool)freio)
+		if (freio)
 			freio.SetActive(false);
 	}
 
