@@ -88,7 +88,7 @@ public class DORVENIX_Physics : MonoBehaviour
 
         // Mouse x mapped to -1 at the left edge, 0 at the centre and +1 at the right edge, so the
         // steer angle spans plus or minus maxAngle.
-        angleInput = ((float)Input.mousePosition.x - ((float)Screen.width * 0.5f)) / (float)Screen.width * 2f;
+        angleInput = (Input.mousePosition.x - (Screen.width * 0.5f)) / Screen.width * 2f;
         angle = maxAngle * angleInput;
 
         // Drag grows with speed; above maxSpeed Lerp clamps the factor to 1, so drag stops rising.
@@ -132,7 +132,7 @@ public class DORVENIX_Physics : MonoBehaviour
         rpm = wheelRpm.rpm;
         // Wheel rpm scaled by the current gear ratio; only speedRoda uses it, while the sound and
         // smoke use myRpm.
-        rpm *= (float)gearRatios[gear];
+        rpm *= gearRatios[gear];
 
         speedRoda = (2f * wheelRpm.radius * 3.1415927f * 60f / 1000f) * rpm;
 
