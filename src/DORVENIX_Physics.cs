@@ -134,7 +134,7 @@ public class DORVENIX_Physics : MonoBehaviour
         // smoke use myRpm.
         rpm *= gearRatios[gear];
 
-        speedRoda = (2f * wheelRpm.radius * 3.1415927f * 60f / 1000f) * rpm;
+        speedRoda = (2f * wheelRpm.radius * Mathf.PI * 60f / 1000f) * rpm;
 
         // Gear 1 acts as neutral: rpm ramps 1000 per second toward maxRpm under throttle and falls
         // back to minRpm without it. Every other gear gets rpm from road speed, e.g. minRpm 500,

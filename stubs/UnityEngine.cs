@@ -171,6 +171,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = MathF.PI;
         public static float Abs(float f) => Math.Abs(f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
