@@ -78,7 +78,8 @@ public class ChangeCamera : MonoBehaviour
         
         if (maos)
         {
-            // Camera 0 is used here no matter what camAtual was set to in the inspector.
+            // The camera is put on mount 0 above, but the hands and driver follow camAtual as set
+            // in the inspector.
             if (mostraMaos[camAtual])
             {
                 motorista.SetActive(false);

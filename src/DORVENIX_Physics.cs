@@ -112,8 +112,8 @@ public class DORVENIX_Physics : MonoBehaviour
 
         if (acel > 0)
         {
-            // This first torque value is always replaced by the second torque calculation further
-            // down before any wheel reads it.
+            // The second torque calculation further down replaces this first value before any
+            // wheel reads it, except in gear 1, where it stays and is always 0.
             if (speed > maxSpeedGear[gear] * 0.8f)
             {
                 currentTorque = 0f;
